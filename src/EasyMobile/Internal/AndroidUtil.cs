@@ -1,0 +1,30 @@
+using UnityEngine;
+
+namespace EasyMobile.Internal
+{
+    internal static class AndroidUtil
+    {
+        /// <summary>
+        /// new AndroidJavaObject builds an instance of className with its no-argument constructor
+        /// just to reach the static method; it is disposed after the call.
+        /// </summary>
+        internal static void CallJavaStaticMethod(string className, string method, params object[] args)
+        {
+            using (var cls = new AndroidJavaObject(className))
+            {
+                cls.CallStatic(method, args);
+            }
+        }
+
+        /// <summary>
+        /// Same as above, returning the static method's result as T.
+        /// </summary>
+        internal static T CallJavaStaticMethod<T>(string className, string method, params object[] args)
+        {
+            using (var cls = new AndroidJavaObject(className))
+            {
+                return cls.CallStatic<T>(method, args);
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace EpicToonFX
+{
+    public class ETFXPitchRandomizer : MonoBehaviour
+    {
+        public float randomPercent = 10;
+
+        void Start()
+        {
+            // With randomPercent 10, the existing pitch is scaled by a random factor from 0.9 to
+            // 1.1.
+            transform.GetComponent<AudioSource>().pitch *= (1 + Random.Range(-randomPercent / 100, randomPercent / 100));
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+namespace EpicToonFX
+{
+    public class ETFXRotation : MonoBehaviour
+    {
+        public enum spaceEnum {Local, World};
+        public spaceEnum rotateSpace;
+        [Header("Rotate axises by degrees per second")]
+        public Vector3 rotateVector = Vector3.zero;
+
+        void Start()
+        {
+
+        }
+
+        void Update()
+        {
+            if (rotateSpace == spaceEnum.Local)
+            {
+                // Multiplying by frame time turns degrees per second into this frame's rotation,
+                // so the speed does not depend on frame rate.
+                transform.Rotate(rotateVector * Time.deltaTime);
+            }
+            if (rotateSpace == spaceEnum.World)
+            {
+                transform.Rotate(rotateVector * Time.deltaTime, Space.World);
+            }
+        }
+    }
+
+}
