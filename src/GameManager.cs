@@ -109,6 +109,7 @@ public class GameManager : MonoBehaviour
             // for this frame.
             Destroy(stageObject);
             stageObject = Instantiate(stageData.stageList[id].stagePrefab, Vector3.zero, Quaternion.identity);
+            StageManager = stageObject.GetComponentInChildren<_StageManager>();
         }
 
         // stageObjectが生成されたら、IDを保存してスコアマネージャーでスタートする。

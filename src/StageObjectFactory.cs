@@ -79,7 +79,7 @@ public class StageObjectFactory : SingletonMonobehaviour<StageObjectFactory> {
 			if (currentStageID == spStageFirstAppearLevel) {
 				game.isSPStage = true;
 				Instantiate (specialStageData.stageList[0].stagePrefab);
-			} else if ((currentStageID - spStageFirstAppearLevel) % spStageInterval == 0) {
+			} else if (currentStageID > spStageFirstAppearLevel && (currentStageID - spStageFirstAppearLevel) % spStageInterval == 0) {
 				game.isSPStage = true;
 				Stage spStage = specialStageData.stageList[(currentStageID - spStageFirstAppearLevel) / spStageInterval % specialStageData.stageList.Count];
 				Instantiate (spStage.stagePrefab);

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Only held by Game; it has no behaviour.
+/// </summary>
+public class SkipButtonAnimation : MonoBehaviour
+{
+}
