@@ -29,7 +29,7 @@ public class GameHost
     public string Launch()
     {
         EngineHost.LoadSceneNow("Dummy");
-        EngineHost.Step(3);
+        EngineHost.StepSeconds(0.5f);
         return "scene Main, level " + LevelText() + "\n";
     }
 
@@ -276,14 +276,16 @@ public class GameHost
             var image = o.GetComponent<Image>();
             if (image != null && image.enabled && image.sprite != null)
             {
-                sb.Append("image ").Append(o.name).Append(": ").Append(image.sprite.name).Append('\n');
+                var button = o.GetComponent<Button>();
+                sb.Append("image ").Append(o.name).Append(": ").Append(image.sprite.name)
+                    .Append(button != null && !button.enabled ? " (disabled)" : "").Append('\n');
             }
         }
         var manager = UnityEngine.Object.FindObjectOfType<_StageManager>();
         if (manager != null)
         {
             var stage = manager.transform.parent;
-            sb.Append("stage ").Append(stage.name).Append(", piece ").Append(manager.CurrentNum + 1)
+            sb.Append("stage ").Append(stage.name).Append(", piece ").Append(Math.Min(manager.CurrentNum + 1, manager.upObjects.Length))
                 .Append(" of ").Append(manager.upObjects.Length).Append(manager.cleared ? ", cleared" : "").Append('\n');
             foreach (var piece in new[] { manager.LowObjectParent.transform, stage.Find("Up") }.SelectMany(Descendants))
             {

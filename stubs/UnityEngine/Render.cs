@@ -326,6 +326,8 @@ namespace UnityEngine
         public static List<string> Calls = new List<string>();
         public readonly string className;
 
+        static AndroidJavaObject() { EngineHost.OnReset += () => Calls.Clear(); }
+
         public AndroidJavaObject(string className, params object[] args)
         {
             this.className = className;
