@@ -40,6 +40,10 @@ public class GameHost
         {
             return "";
         }
+        if (words.Length < 2 && words[0] != "touch" && words[0] != "screen")
+        {
+            return "missing argument: " + line + "\n";
+        }
         try
         {
             switch (words[0])
@@ -55,9 +59,11 @@ public class GameHost
                 default: return "unknown command: " + words[0] + "\n";
             }
         }
-        catch (IndexOutOfRangeException)
+        catch (Exception e)
         {
-            return "missing argument: " + line + "\n";
+            // As Unity's event system does, a script's exception is logged and the game goes on.
+            Debug.LogException(e is TargetInvocationException ? e.InnerException : e);
+            return "error: " + line + "\n";
         }
     }
 
@@ -81,22 +87,20 @@ public class GameHost
         {
             return "no button " + name + "\n";
         }
-        var button = buttons[n - 1];
-        if (!button.enabled || !Visible(button.transform, true))
+        if (!Visible(buttons[n - 1].transform) || !buttons[n - 1].Press())
         {
             return name + " is not clickable\n";
         }
-        button.onClick.Invoke();
         EngineHost.Step(2);
         return "tapped " + name + "\n";
     }
 
-    static bool Visible(Transform t, bool forClicks)
+    static bool Visible(Transform t)
     {
         for (; t != null; t = t.parent)
         {
             var group = t.GetComponent<CanvasGroup>();
-            if (group != null && (group.alpha <= 0f || (forClicks && (!group.blocksRaycasts || !group.interactable))))
+            if (group != null && group.alpha <= 0f)
             {
                 return false;
             }
@@ -261,7 +265,7 @@ public class GameHost
     {
         var sb = new StringBuilder();
         sb.Append("level ").Append(LevelText()).Append('\n');
-        foreach (var o in EngineHost.SceneObjects().Where(o => o.activeInHierarchy && Visible(o.transform, false)))
+        foreach (var o in EngineHost.SceneObjects().Where(o => o.activeInHierarchy && Visible(o.transform)))
         {
             var tmp = o.GetComponent<TextMeshProUGUI>();
             if (tmp != null && tmp.enabled && !string.IsNullOrEmpty(tmp.text))

@@ -11,6 +11,7 @@ namespace UnityEngine
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly HashSet<string> keywords = new HashSet<string>();
 
+        Material() { }
         public Material(string name) { this.name = name; }
 
         public Material(Material source)
@@ -28,12 +29,9 @@ namespace UnityEngine
         public void SetColor(string property, Color value) => colors[property] = value;
         public float GetFloat(string property) => floats.TryGetValue(property, out float f) ? f : 0f;
         public void SetFloat(string property, float value) => floats[property] = value;
-        public int GetInt(string property) => (int)GetFloat(property);
-        public void SetInt(string property, int value) => SetFloat(property, value);
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
         public void DisableKeyword(string keyword) => keywords.Remove(keyword);
         public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
-        public string[] shaderKeywords => new List<string>(keywords).ToArray();
     }
 
     // bounds = world AABB of the host-set localBounds through the transform (8 corners, position/rotation/lossyScale).
@@ -136,12 +134,9 @@ namespace UnityEngine
         bool playing, paused;
 
         public bool isPlaying => playing && !paused && gameObject.activeInHierarchy;
-        public bool isPaused => paused;
-        public bool isStopped => !playing;
-        public int PlayCount { get; private set; }
 
         public void Play() => Play(true);
-        public void Play(bool withChildren) => ForEach(withChildren, p => { p.playing = true; p.paused = false; p.PlayCount++; });
+        public void Play(bool withChildren) => ForEach(withChildren, p => { p.playing = true; p.paused = false; });
         public void Stop() => Stop(true);
         public void Stop(bool withChildren) => ForEach(withChildren, p => { p.playing = false; p.paused = false; });
         public void Pause() => Pause(true);
@@ -230,10 +225,7 @@ namespace UnityEngine
         }
     }
 
-    public class AudioLowPassFilter : Behaviour
-    {
-        public float cutoffFrequency = 5000f;
-    }
+    public class AudioLowPassFilter : Behaviour { }
 
     public static class RenderSettings
     {
@@ -243,7 +235,7 @@ namespace UnityEngine
 
         static RenderSettings() { EngineHost.OnReset += ResetToDefaults; }
 
-        // Unity restores a scene's own lighting when it loads; the core may call this before a scene builder.
+        // Unity restores a scene's own lighting when it loads: the core calls this before each scene builder.
         internal static void ResetToDefaults() { ambientLight = defaultAmbient; }
     }
 
@@ -254,7 +246,6 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public Vector3 angularVelocity;
-        public float mass = 1f;
         public float drag;
         public float angularDrag = 0.05f;
         public float maxAngularVelocity = 7f;
@@ -271,21 +262,6 @@ namespace UnityEngine
             angularVelocity += perStep ? torque * Time.deltaTime : torque;
             if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
         }
-
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            if (isKinematic) return;
-            float m = mass > 0f ? mass : 1f;
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / m * Time.deltaTime; break;
-                case ForceMode.Acceleration: velocity += force * Time.deltaTime; break;
-                case ForceMode.Impulse: velocity += force / m; break;
-                default: velocity += force; break;
-            }
-        }
-
-        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
 
         // Physics step: every live Rigidbody on an active scene object turns by angularVelocity*dt about
         // its world axis, moves by velocity*dt, then both are damped by (1 - drag*dt).
