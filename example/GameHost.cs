@@ -136,8 +136,14 @@ public class GameHost
         EngineHost.Step();
         EngineHost.SetTouches(Finger(0, end, end - half, TouchPhase.Moved));
         EngineHost.Step();
-        EngineHost.SetTouches(Finger(0, end, Vector2.zero, TouchPhase.Stationary));
-        EngineHost.StepSeconds(hold);
+        // A held finger drifts on slowly the way it swiped (20 px a second), as a real one does.
+        for (float held = 0f; held < hold; held += EngineHost.FrameDelta)
+        {
+            var drift = dir * (20f * EngineHost.FrameDelta);
+            end += drift;
+            EngineHost.SetTouches(Finger(0, end, drift, TouchPhase.Moved));
+            EngineHost.Step();
+        }
         EngineHost.SetTouches(Finger(0, end, Vector2.zero, TouchPhase.Ended));
         EngineHost.Step();
         EngineHost.SetTouches();

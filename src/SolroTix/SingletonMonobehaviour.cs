@@ -31,8 +31,6 @@ namespace SolroTix
             }
             else
             {
-                // The copy never starts or updates, so it registers no listeners before it is gone.
-                enabled = false;
                 Destroy(gameObject);
             }
         }
