@@ -81,11 +81,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Engine.deltaTime;
-        public static float unscaledDeltaTime => Engine.unscaledDeltaTime;
         public static float time => (float)Engine.time;
-        public static float unscaledTime => (float)Engine.unscaledTime;
-        public static float realtimeSinceStartup => (float)Engine.unscaledTime;
-        public static int frameCount => Engine.frame;
 
         // Takes effect from the next frame; deltaTime and WaitForSeconds use scaled time.
         public static float timeScale

@@ -134,15 +134,5 @@ namespace UnityEngine
                 if (!g.m_Destroyed && g.m_Tag == tag && g.activeInHierarchy) return g;
             return null;
         }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var found = new List<GameObject>();
-            foreach (GameObject g in Engine.objects)
-                if (!g.m_Destroyed && g.m_Tag == tag && g.activeInHierarchy) found.Add(g);
-            return found.ToArray();
-        }
     }
 }

@@ -24,8 +24,6 @@ namespace UnityEngine.SceneManagement
         // Takes effect at the end of the frame.
         public static void LoadScene(string sceneName) => Engine.pendingScene = sceneName;
 
-        public static Scene GetActiveScene() => Engine.activeScene;
-
         internal static void RaiseLoaded(Scene scene, LoadSceneMode mode)
         {
             if (sceneLoaded == null) return;

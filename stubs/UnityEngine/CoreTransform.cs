@@ -20,7 +20,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => m_Pos; set => m_Pos = value; }
         public Quaternion localRotation { get => m_Rot; set => m_Rot = Quaternion.Normalize(value); }
         public Vector3 localScale { get => m_Scale; set => m_Scale = value; }
-        public Vector3 localEulerAngles { get => m_Rot.eulerAngles; set => m_Rot = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -144,7 +143,6 @@ namespace UnityEngine
         }
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         // A zero scale maps back to zero instead of infinity.
         internal static Vector3 Div(Vector3 a, Vector3 s) => new Vector3(Div(a.x, s.x), Div(a.y, s.y), Div(a.z, s.z));
