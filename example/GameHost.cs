@@ -91,7 +91,8 @@ public class GameHost
         {
             return name + " is not clickable\n";
         }
-        EngineHost.Step(2);
+        // Three frames: a scene the tap loads is built, started, and its stage started.
+        EngineHost.Step(3);
         return "tapped " + name + "\n";
     }
 
