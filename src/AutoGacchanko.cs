@@ -1,18 +1,14 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// On the Game object. Turns the moving piece by the fewest straight 90° turns (the ones the swipes make) until it is
-/// within the ready angle of one of the current answer's angles; the stage's ready timer then joins it.
+/// On the Game object. Turns the moving piece by the fewest straight 90° turns (the ones the swipes make) to the
+/// rotation nearest the current answer's angle; the stage's ready timer then joins it.
 /// </summary>
 public class AutoGacchanko : MonoBehaviour
 {
     private static readonly Arrow[] turns = { Arrow.RIGHTARROW, Arrow.LEFTARROW, Arrow.UPARROW, Arrow.DOWNARROW };
-    // The stage's answers and ready angle are private to _StageManager.
-    private static readonly FieldInfo answersField = typeof(_StageManager).GetField("answersList", BindingFlags.NonPublic | BindingFlags.Instance);
-    private static readonly FieldInfo angleField = typeof(_StageManager).GetField("angle", BindingFlags.NonPublic | BindingFlags.Instance);
     private const int maxTimes = 24;
 
     private _StageManager stageManager;
@@ -83,7 +79,7 @@ public class AutoGacchanko : MonoBehaviour
             yield break;
         }
         List<Arrow> path = FindFewestTurns(stageManager.MoveObject.transform.rotation);
-        if (path == null || path.Count == 0)
+        if (path.Count == 0)
         {
             running = false;
             yield break;
@@ -97,19 +93,21 @@ public class AutoGacchanko : MonoBehaviour
     }
 
     /// <summary>
-    /// Breadth-first search over the turns; null when no answer can be reached.
+    /// Breadth-first search over the rotations the turns reach: the path to the one nearest the answer, the fewest
+    /// turns among equally near ones.
     /// </summary>
     private List<Arrow> FindFewestTurns(Quaternion start)
     {
-        Answer answer = ((List<Answer>)answersField.GetValue(stageManager))[stageManager.CurrentNum];
-        float readyAngle = (float)angleField.GetValue(stageManager);
+        Quaternion target = Quaternion.Euler(stageManager.GetCurrentAnswerAngle());
         var states = new List<Quaternion> { start };
         var paths = new List<List<Arrow>> { new List<Arrow>() };
+        int nearest = 0;
         for (int i = 0; i < states.Count; i++)
         {
-            if (IsReady(states[i], answer.answerAngles, readyAngle))
+            // Found later means more turns, so it wins only when clearly nearer.
+            if (Quaternion.Angle(states[i], target) < Quaternion.Angle(states[nearest], target) - 0.01f)
             {
-                return paths[i];
+                nearest = i;
             }
             foreach (Arrow arrow in turns)
             {
@@ -122,19 +120,7 @@ public class AutoGacchanko : MonoBehaviour
                 paths.Add(new List<Arrow>(paths[i]) { arrow });
             }
         }
-        return null;
-    }
-
-    private static bool IsReady(Quaternion rotation, Vector3[] answerAngles, float readyAngle)
-    {
-        foreach (Vector3 answerAngle in answerAngles)
-        {
-            if (Quaternion.Angle(rotation, Quaternion.Euler(answerAngle)) <= readyAngle)
-            {
-                return true;
-            }
-        }
-        return false;
+        return paths[nearest];
     }
 
     /// <summary>

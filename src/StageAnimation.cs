@@ -50,6 +50,7 @@ public  abstract class StageAnimation : MonoBehaviour
     /// true here, so swipe handlers ignore input during the join.
     /// </summary>
     protected IEnumerator GamePausePhase() {
+        _stageManager.onGacchankoCoroutineStart.Invoke();
         // The clear check runs twice. The tutorial-end event fires before input is locked, and the
         // cleared flag is set after.
         if (_stageManager.JudgeClearTheGame()) {

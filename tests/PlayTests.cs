@@ -82,6 +82,10 @@ public class PlayTests
         Assert.True(glow.IsKeywordEnabled("_EMISSION") && bright > 0.5f);
         Assert.True(TestHost.Find<ParticleSystem>("ReadyParticle").isPlaying);
         Assert.Equal(0, m.CurrentNum);
+        Assert.True(EngineHost.Find("Hint1").activeInHierarchy && EngineHost.Find("Hint2").activeInHierarchy);
+        t.Run("wait 0.6");
+        Assert.False(m.playing);
+        Assert.False(EngineHost.Find("Hint1").activeInHierarchy || EngineHost.Find("Hint2").activeInHierarchy);
         t.Run("wait 3");
         Assert.Equal(1, m.CurrentNum);
         Assert.Equal("Low", Obj("UpBlock1").parent.name);
