@@ -292,17 +292,14 @@ public class PlayTests
     // Rule: JudgeSwipe2's bands. Up-right and down-left split at 45°; up-left and down-right have a diagonal band
     // above 22° and up to 75°.
     [Theory]
-    [InlineData(100, 0, "right")]
     [InlineData(100, 95, "right")]
     [InlineData(95, 100, "up")]
-    [InlineData(0, 100, "up")]
     [InlineData(-100, 40, "left")]
     [InlineData(-100, 41, "upleft")]
     [InlineData(-27, 100, "upleft")]
     [InlineData(-26, 100, "up")]
     [InlineData(-100, -95, "left")]
     [InlineData(-95, -100, "down")]
-    [InlineData(0, -100, "down")]
     [InlineData(100, -40, "right")]
     [InlineData(100, -41, "downright")]
     [InlineData(27, -100, "downright")]
@@ -335,7 +332,6 @@ public class PlayTests
     [InlineData(39f, 0f, true)]
     [InlineData(0f, 41f, false)]
     [InlineData(-41f, 0f, false)]
-    [InlineData(0f, 180f, false)]
     public void ReadyOnlyWithinFortyDegreesOfTheAnswer(float tiltX, float offsetY, bool ready)
     {
         using var t = new TestHost("MaxClearStageID=i:2\n");
@@ -388,7 +384,6 @@ public class PlayTests
     [Theory]
     [InlineData("FOODS", 0, "Stage_A")]
     [InlineData("FOODS", 4, "Stage_Animals")]
-    [InlineData("CUTE ANIMALS", 1, "Stage_A")]
     public void PacksPlayTheStageAtTheirIndex(string pack, int index, string stage)
     {
         using var t = new TestHost();

@@ -1,7 +1,4 @@
-// Stand-in for UniRx (not the real library): Subject<T> that passes OnNext values to its subscribers, and Unit.
-using System;
-using System.Collections.Generic;
-
+// Stand-in for UniRx (not the real library): Subject<T> whose OnNext has no observers to call, and Unit.
 namespace UniRx
 {
     public struct Unit
@@ -11,28 +8,6 @@ namespace UniRx
 
     public class Subject<T>
     {
-        readonly List<Action<T>> observers = new List<Action<T>>();
-
-        public void OnNext(T value)
-        {
-            foreach (Action<T> o in observers.ToArray()) o(value);
-        }
-
-        public IDisposable Subscribe(Action<T> onNext)
-        {
-            observers.Add(onNext);
-            return new Subscription(() => observers.Remove(onNext));
-        }
-
-        sealed class Subscription : IDisposable
-        {
-            Action dispose;
-            public Subscription(Action dispose) { this.dispose = dispose; }
-            public void Dispose()
-            {
-                dispose?.Invoke();
-                dispose = null;
-            }
-        }
+        public void OnNext(T value) { }
     }
 }

@@ -36,8 +36,6 @@ namespace UnityEngine
                 if (ReferenceEquals(c.m_Owner, this) && ReferenceEquals(c.m_Routine, routine)) Engine.StopRoutine(c);
         }
 
-        public void StopAllCoroutines() => Engine.StopAll(this);
-
         // Methods named by string, private ones included, looked up on the runtime type and its bases.
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, 0f);
 
@@ -46,9 +44,6 @@ namespace UnityEngine
             if (repeatRate <= 0.00001f) throw new ArgumentException("Invoke repeat rate has to be larger than 0.00001F");
             Engine.AddInvoke(this, methodName, time, repeatRate);
         }
-
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
 
         public static void print(object message) => Debug.Log(message);
     }

@@ -42,7 +42,6 @@ namespace UnityEngine
             Transform st = src.m_Transform;
             var g = new GameObject(src.m_Name, st is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
             g.tag = src.tag;
-            g.layer = src.layer;
             g.m_ActiveSelf = src.m_ActiveSelf;
             Transform t = g.m_Transform;
             t.m_Pos = st.m_Pos;

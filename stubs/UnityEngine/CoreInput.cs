@@ -12,7 +12,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -25,14 +24,13 @@ namespace UnityEngine
         RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306
     }
 
-    // What the host gave is seen from the next frame on: keys down/up for one frame, held until released.
+    // What the host gave is seen from the next frame on: keys down/up for one frame.
     public static class Input
     {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> hostHeld = new HashSet<KeyCode>(), hostDown = new HashSet<KeyCode>(), hostUp = new HashSet<KeyCode>();
         static Touch[] current = new Touch[0], hostTouches = new Touch[0];
 
-        public static bool GetKey(KeyCode key) => held.Contains(key) || down.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static int touchCount => current.Length;
@@ -56,8 +54,6 @@ namespace UnityEngine
         {
             Move(hostDown, down);
             Move(hostUp, up);
-            held.Clear();
-            held.UnionWith(hostHeld);
             current = hostTouches;
         }
 
@@ -70,7 +66,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (HashSet<KeyCode> s in new[] { held, down, up, hostHeld, hostDown, hostUp }) s.Clear();
+            foreach (HashSet<KeyCode> s in new[] { down, up, hostHeld, hostDown, hostUp }) s.Clear();
             current = hostTouches = new Touch[0];
         }
     }
@@ -87,8 +83,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public bool orthographic;
         public float orthographicSize = 5f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
 
         public float aspect => Screen.height == 0 ? 1f : (float)Screen.width / Screen.height;
 
@@ -113,7 +107,5 @@ namespace UnityEngine
             Transform t = transform;
             return t.position + t.rotation * local;
         }
-
-        public Vector3 ScreenToWorldPoint(Vector3 p) => ViewportToWorldPoint(new Vector3(p.x / Screen.width, p.y / Screen.height, p.z));
     }
 }

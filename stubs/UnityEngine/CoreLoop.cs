@@ -474,12 +474,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat) =>
             invokes.Add(new Invocation { target = target, method = method, at = time + Math.Max(0f, delay), repeat = repeat, frame = frame });
 
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-        {
-            foreach (Invocation i in invokes)
-                if (ReferenceEquals(i.target, target) && (method == null || i.method == method)) i.dead = true;
-        }
-
         static void RunInvokes()
         {
             foreach (Invocation i in invokes.ToArray())

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): Object, Component, Behaviour, ScriptableObject — identity, null-on-destroyed, Destroy, Find, Instantiate.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -29,7 +28,6 @@ namespace UnityEngine
                 throw new MissingReferenceException($"The object of type '{GetType().Name}' has been destroyed but you are still trying to access it.");
         }
 
-        public int GetInstanceID() => m_Id;
         public override int GetHashCode() => m_Id;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && m_Destroyed;
         public override string ToString() => m_Destroyed ? "null" : $"{name} ({GetType().FullName})";
@@ -77,16 +75,6 @@ namespace UnityEngine
                     foreach (Component c in g.m_Components)
                         if (c is T t) return t;
             return null;
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            var found = new List<T>();
-            foreach (GameObject g in Engine.objects)
-                if (!g.m_Destroyed && g.activeInHierarchy)
-                    foreach (Component c in g.m_Components)
-                        if (c is T t) found.Add(t);
-            return found.ToArray();
         }
     }
 

@@ -13,8 +13,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name) { m_Name = name; }
 
         public string name => m_Name;
-        public bool isLoaded => m_Name != null;
-        public bool IsValid() => m_Name != null;
     }
 
     public static class SceneManager

@@ -24,7 +24,6 @@ namespace UnityEngine
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 
-        public bool HasProperty(string property) => colors.ContainsKey(property) || floats.ContainsKey(property);
         public Color GetColor(string property) => colors.TryGetValue(property, out Color c) ? c : new Color(0f, 0f, 0f, 0f);
         public void SetColor(string property, Color value) => colors[property] = value;
         public float GetFloat(string property) => floats.TryGetValue(property, out float f) ? f : 0f;
@@ -120,8 +119,6 @@ namespace UnityEngine
         public Vector3 size { get => localBounds.size; set => localBounds.size = value; }
     }
 
-    public class MeshCollider : Collider { }
-
     public class Light : Behaviour
     {
         public float intensity = 1f;
@@ -191,7 +188,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         bool playing;
         float startTime;
 
@@ -241,30 +237,23 @@ namespace UnityEngine
 
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 
-    // Only motion from velocity and angularVelocity (rad/s, inertia 1) is simulated: no gravity, no collisions.
+    // Only turning from angularVelocity (rad/s, inertia 1) is simulated: no gravity, no collisions.
     public class Rigidbody : Component
     {
-        public Vector3 velocity;
         public Vector3 angularVelocity;
-        public float drag;
         public float angularDrag = 0.05f;
         public float maxAngularVelocity = 7f;
         public bool useGravity = true;
-        public bool isKinematic;
-        public bool freezeRotation;
-
-        public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddTorque(new Vector3(x, y, z), mode);
 
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
-            if (isKinematic) return;
             bool perStep = mode == ForceMode.Force || mode == ForceMode.Acceleration;
             angularVelocity += perStep ? torque * Time.deltaTime : torque;
             if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
         }
 
         // Physics step: every live Rigidbody on an active scene object turns by angularVelocity*dt about
-        // its world axis, moves by velocity*dt, then both are damped by (1 - drag*dt).
+        // its world axis, then angularVelocity is damped by (1 - angularDrag*dt).
         internal static void StepAll(float dt)
         {
             var bodies = new List<Rigidbody>();
@@ -272,17 +261,15 @@ namespace UnityEngine
             {
                 if (go == null || !go.activeInHierarchy) continue;
                 Rigidbody rb = go.GetComponent<Rigidbody>();
-                if (rb != null && !rb.isKinematic) bodies.Add(rb);
+                if (rb != null) bodies.Add(rb);
             }
             foreach (Rigidbody rb in bodies)
             {
                 if (rb == null) continue;
                 Vector3 w = rb.angularVelocity;
-                if (!rb.freezeRotation && w.sqrMagnitude > 0f)
+                if (w.sqrMagnitude > 0f)
                     rb.transform.Rotate(w.normalized, w.magnitude * dt * Mathf.Rad2Deg, Space.World);
-                if (rb.velocity.sqrMagnitude > 0f) rb.transform.position += rb.velocity * dt;
                 rb.angularVelocity = w * Math.Max(0f, 1f - rb.angularDrag * dt);
-                rb.velocity *= Math.Max(0f, 1f - rb.drag * dt);
             }
         }
     }
@@ -310,8 +297,6 @@ namespace UnityEngine
             Record("new " + className, args);
         }
 
-        protected AndroidJavaObject(string className, bool isClass) { this.className = className; }
-
         void Record(string what, object[] args)
         {
             var parts = new List<string>();
@@ -319,20 +304,9 @@ namespace UnityEngine
             Calls.Add(what + "(" + string.Join(", ", parts) + ")");
         }
 
-        public void Call(string method, params object[] args) => Record(className + "." + method, args);
-        public T Call<T>(string method, params object[] args) { Record(className + "." + method, args); return default(T); }
         public void CallStatic(string method, params object[] args) => Record(className + "." + method, args);
         public T CallStatic<T>(string method, params object[] args) { Record(className + "." + method, args); return default(T); }
-        public T Get<T>(string field) { Record(className + ".get " + field, null); return default(T); }
-        public T GetStatic<T>(string field) { Record(className + ".get " + field, null); return default(T); }
-        public void Set<T>(string field, T value) => Record(className + ".set " + field, new object[] { value });
-        public void SetStatic<T>(string field, T value) => Record(className + ".set " + field, new object[] { value });
         public void Dispose() { }
-    }
-
-    public class AndroidJavaClass : AndroidJavaObject
-    {
-        public AndroidJavaClass(string className) : base(className, true) { }
     }
 
     public class CanvasGroup : Behaviour
