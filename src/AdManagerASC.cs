@@ -36,10 +36,10 @@ public class AdManagerASC : MonoBehaviour
 
     void Awake()
     {
-        // A second copy destroys the copy held in instance, and instance is not reassigned here.
+        // A second copy destroys its own GameObject, so instance keeps the registered one.
         if ((instance != null) && (instance != this))
         {
-            Destroy(instance.gameObject);
+            Destroy(gameObject);
         }
         else if (instance == null)
         {

@@ -103,8 +103,8 @@ public class GacchankoInputManager : SingletonMonobehaviour<GacchankoInputManage
         }
         else
         {
-            // On a 720-pixel-wide screen this is about 0.67, so a 90-pixel drag counts as 60.
-            screenSizeRate = Screen.width / 1080f;
+            // On a 720-pixel-wide screen this is 1.5, so a 40-pixel drag counts as 60.
+            screenSizeRate = 1080f / Screen.width;
         }
 
         Initialize();
@@ -158,7 +158,9 @@ public class GacchankoInputManager : SingletonMonobehaviour<GacchankoInputManage
         touchPanel.OnTouchEnd.AddListener(OnTouchEnd);
         //TouchPanelスクリプトで発火させたイベントの使用
         touchPanel.OnTouching.AddListener(OnTouching);
-        // Turns each raw swipe vector into direction events through SwipeCallBack.
+        // Turns each raw swipe vector into direction events through SwipeCallBack. onSwipe outlives
+        // the scene, so the listener added on the last load is removed first.
+        onSwipe.RemoveListener(SwipeCallBack);
         onSwipe.AddListener(SwipeCallBack);
     }
 
@@ -227,6 +229,8 @@ public class GacchankoInputManager : SingletonMonobehaviour<GacchankoInputManage
     {
         if (isPinch)
         {
+            // A lifted finger leaves one touch: the twist does nothing until two are down again.
+            if (Input.touchCount < 2) return;
             Touch touch1 = Input.GetTouch(0);
             Touch touch2 = Input.GetTouch(1);
 

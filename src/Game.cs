@@ -269,8 +269,8 @@ public class Game : MonoBehaviour
         SingletonMonobehaviour<StageObjectFactory>.Instance.ProgressStageNum();
         rewardSuggestCanvas.Hide();
 
-        // playing goes back to true after the clear while cleared stays true.
-        StageManager.playing = true;
+        // Play stays stopped after the clear, and cleared stays true.
+        StageManager.playing = false;
 
     }
 
@@ -302,7 +302,7 @@ public class Game : MonoBehaviour
         {
             MarReceive.Instance.hideBigNative();
         }
-        if (SolroTix.SingletonMonobehaviour<GameTransitionManager>.Instance.IsAdstage && SolroTix.SingletonMonobehaviour<StageObjectFactory>.Instance.CurrentIndex < SingletonMonobehaviour<StageObjectFactory>.Instance.CurrentStageData.stageList.Count)
+        if (SolroTix.SingletonMonobehaviour<GameTransitionManager>.Instance.IsAdstage && SolroTix.SingletonMonobehaviour<StageObjectFactory>.Instance.CurrentIndex - 1 < SingletonMonobehaviour<StageObjectFactory>.Instance.CurrentStageData.stageList.Count)
         {
             // This runs after GameClear has advanced the index, hence the -1. See the matching
             // test in GameClear.
@@ -317,7 +317,9 @@ public class Game : MonoBehaviour
                     SdkSystem.Instance.ShowBanner("1");
                     SingletonMonobehaviour<StageObjectFactory>.Instance.UnClockNext();
                     AdManagerASC.SucceedContinueGameCall = false;
-                    StartCoroutine(ShowAdsCall());
+                    // This object goes with the scene load, so the polling runs on the factory,
+                    // which stays.
+                    SingletonMonobehaviour<StageObjectFactory>.Instance.StartCoroutine(ShowAdsCall());
                 }
                 else
                 {

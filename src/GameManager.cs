@@ -149,7 +149,7 @@ public class GameManager : MonoBehaviour
         Debug.Log("Clear:" + currentId.ToString());
         // currentId is the one stored by StartGame. It is still 0 if no stage was ever created.
         stageScoreManager.Success(currentId, 1, 1);
-        StageManager.playing = true;
+        StageManager.playing = false;
     }
 
     public void ClearToMainMenu()

@@ -118,7 +118,7 @@ public class StageAnimationB : StageAnimation
     {
         float after = val / 90f;
         float sign = Mathf.Sign(after);
-        int floor=Mathf.Abs(Mathf.FloorToInt(after));
+        int floor=Mathf.FloorToInt(Mathf.Abs(after));
         float fafter = Mathf.Abs(after) - floor;
         if (fafter < 0.5f)
         {

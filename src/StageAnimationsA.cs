@@ -82,6 +82,7 @@ public class StageAnimationsA : StageAnimation {
 		float zAngle = Get90RoundAngle (tmpEuler.z);
 
 		Quaternion newRotation = Quaternion.Euler (xAngle, yAngle, zAngle);
+		_stageManager.MoveObject.transform.rotation = newRotation;
 	}
 
 	//角度を90の倍数に切る

@@ -58,12 +58,15 @@ public class StageColorManager : MonoBehaviour {
 		return scData.higherBlockColors[0];
 	}
 
-	//ブロックの上の面のマテリアルを返すだけ。
+	//ブロックの上の面と切断面のマテリアルを返すだけ。
 	void SetBlockMatAndCSMat (Material[] materials) {
 		// If several materials match, the last one wins; if none match, the earlier target stays.
 		foreach (Material heiMat in materials) {
 			if (heiMat.name.Contains (BLOCK)) {
 				targetMaterial = heiMat;
+			}
+			if (heiMat.name.Contains (WHITE)) {
+				cuttingSurfaceMaterial = heiMat;
 			}
 		}
 	}

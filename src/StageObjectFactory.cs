@@ -43,7 +43,7 @@ public class StageObjectFactory : SingletonMonobehaviour<StageObjectFactory> {
         get {
 			// Loads only once, and sorts by name so stage order does not depend on load order.
 			if (freeStagePrefabList.Count == 0) {
-				var obj = Resources.LoadAll ("Prefabs/STAGES") as GameObject[];
+				var obj = Resources.LoadAll<GameObject> ("Prefabs/STAGES");
 
 				var orderedObj = obj.OrderBy (val => val.name);
 				foreach (GameObject prefab in orderedObj) {

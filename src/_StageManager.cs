@@ -557,7 +557,7 @@ public class _StageManager : MonoBehaviour
     {
         float num = val / 90;
         float sign = Mathf.Sign(num);
-        int intNum = Mathf.Abs(Mathf.FloorToInt(num));
+        int intNum = Mathf.FloorToInt(Mathf.Abs(num));
         float a = Mathf.Abs(num) - intNum;
         if (a < 0.5f)
         {

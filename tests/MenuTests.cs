@@ -270,7 +270,7 @@ public class MenuTests
     }
 
     // Job 14: the earlier level menu makes a button per reached level (up to MaxClearStageID + 1); a button
-    // starts its level's stage and the clear saves it.
+    // starts its level's stage and the clear stops play and saves it.
     [Fact]
     public void LevelMenuStartsAndSavesALevel()
     {
@@ -306,6 +306,7 @@ public class MenuTests
         Assert.Equal((0f, 1f), (menu.alpha, play.alpha));
         manager.GameClear();
         Assert.True(manager.StageManager.cleared);
+        Assert.False(manager.StageManager.playing);
         Assert.True(light.activeSelf);
         Assert.Equal(1f, clear.alpha);
         Assert.Contains("MaxClearStageID=i:1", File.ReadAllText(t.PrefsFile));
@@ -495,7 +496,8 @@ public class MenuTests
         Assert.True(done);
     }
 
-    // Job 18: AndroidUtil reaches a Java class's static method (and its typed result) through AndroidJavaObject.
+    // Job 18: AndroidUtil reaches a Java class's static method (and its typed result) through AndroidJavaClass, building
+    // no instance.
     [Fact]
     public void AndroidUtilCallsAJavaStaticMethod()
     {
@@ -505,7 +507,7 @@ public class MenuTests
         methods.Single(m => !m.IsGenericMethod).Invoke(null, new object[] { "com.example.Bridge", "share", new object[] { "hi", 3 } });
         var result = methods.Single(m => m.IsGenericMethod).MakeGenericMethod(typeof(int)).Invoke(null, new object[] { "com.example.Bridge", "count", new object[0] });
         Assert.Equal(0, result);
-        Assert.Equal(new[] { "new com.example.Bridge()", "com.example.Bridge.share(hi, 3)", "new com.example.Bridge()", "com.example.Bridge.count()" }, AndroidJavaObject.Calls);
+        Assert.Equal(new[] { "com.example.Bridge.share(hi, 3)", "com.example.Bridge.count()" }, AndroidJavaObject.Calls);
     }
 
     // ---- helpers ----

@@ -127,7 +127,8 @@ public class PlayTests
     }
 
     // Job 4: host swipes (diagonals too) give one event each despite crossing the threshold twice (the 0.18 s gate),
-    // an arrow key turns the piece, a tap, a flick and a twist raise their events, a held swipe repeats.
+    // an arrow key turns the piece, a tap, a flick and a twist raise their events (a twist with one finger lifted
+    // waits), a held swipe repeats; on a 720-pixel-wide screen a drag counts 1080 / 720 times its pixels.
     [Fact]
     public void TouchesAndKeysRaiseTheInputEvents()
     {
@@ -152,10 +153,30 @@ public class PlayTests
         Assert.Equal(1, taps);
         t.Run("twist 30");
         Assert.InRange(twist, 29.9f, 30.1f);
+        var errors = new StringWriter();
+        var stderr = Console.Error;
+        Console.SetError(errors);
+        var c = new Vector2(540f, 960f);
+        EngineHost.SetTouches(new Touch { fingerId = 0, position = c, phase = TouchPhase.Began }, new Touch { fingerId = 1, position = c + new Vector2(200f, 0f), phase = TouchPhase.Began });
+        EngineHost.Step();
+        EngineHost.SetTouches(new Touch { fingerId = 0, position = c + new Vector2(0f, 30f), phase = TouchPhase.Moved });
+        EngineHost.Step();
+        Console.SetError(stderr);
+        Assert.DoesNotContain("Exception", errors.ToString());
+        Assert.InRange(twist, 29.9f, 30.1f);
+        EngineHost.SetTouches();
         seen.Clear();
         t.Run("swipe right 2");
         Assert.True(seen.Count >= 4, string.Join(",", seen));
         Assert.All(seen, d => Assert.Equal("right", d));
+
+        using var narrow = new TestHost("MaxClearStageID=i:3\n", launch: false);
+        Screen.width = 720;
+        Screen.height = 1280;
+        narrow.Host.Launch();
+        seen = Directions();
+        Drag(new Vector2(-50f, 0f));
+        Assert.Equal(new[] { "left" }, seen);
     }
 
     // Job 5: the tutorial stage turns only by the taught step (LEFT, then UP), never diagonally; its canvas shows after
@@ -224,6 +245,7 @@ public class PlayTests
             var drawn = Scenes.FreePack.stageList.FindIndex(s => s.stagePrefab.name + "(Clone)" == Stage(t.Run("screen")));
             t.Run("tap StartButton");
             Solve(t.Host);
+            Assert.False(Manager.playing);
             Assert.True(TestHost.Find<ParticleSystem>("StageClearParticle").isPlaying);
             Assert.Contains("[ad] ShowInters", t.Output);
             Assert.Contains("[ad] showBigNative", t.Output);

@@ -18,6 +18,8 @@ namespace UnityEngine.Events
             if (call != null) calls.Add(call);
         }
 
+        internal void Remove(Delegate call) => calls.RemoveAll(c => c.Equals(call));
+
         public void RemoveAllListeners() => calls.Clear();
 
         // Listeners added or removed during Invoke count from the next Invoke. A listener whose target is a
@@ -44,6 +46,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
+        public void RemoveListener(UnityAction<T0> call) => Remove(call);
 
         public void Invoke(T0 arg0)
         {

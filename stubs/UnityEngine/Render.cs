@@ -283,7 +283,8 @@ namespace UnityEngine
         public static void Vibrate() { VibrateCount++; }
     }
 
-    // No JVM: every constructor and call is recorded in Calls ("new cls(args)", "cls.method(args)") and returns default(T).
+    // No JVM: every instance built and every call is recorded in Calls ("new cls(args)", "cls.method(args)") and
+    // returns default(T); an AndroidJavaClass names its class and builds no instance.
     public class AndroidJavaObject : IDisposable
     {
         public static List<string> Calls = new List<string>();
@@ -297,6 +298,8 @@ namespace UnityEngine
             Record("new " + className, args);
         }
 
+        protected AndroidJavaObject(string className, bool isClass) { this.className = className; }
+
         void Record(string what, object[] args)
         {
             var parts = new List<string>();
@@ -307,6 +310,11 @@ namespace UnityEngine
         public void CallStatic(string method, params object[] args) => Record(className + "." + method, args);
         public T CallStatic<T>(string method, params object[] args) { Record(className + "." + method, args); return default(T); }
         public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className, true) { }
     }
 
     public class CanvasGroup : Behaviour

@@ -5,12 +5,12 @@ namespace EasyMobile.Internal
     internal static class AndroidUtil
     {
         /// <summary>
-        /// new AndroidJavaObject builds an instance of className with its no-argument constructor
-        /// just to reach the static method; it is disposed after the call.
+        /// AndroidJavaClass reaches className itself, with no instance built, to call the static
+        /// method; it is disposed after the call.
         /// </summary>
         internal static void CallJavaStaticMethod(string className, string method, params object[] args)
         {
-            using (var cls = new AndroidJavaObject(className))
+            using (var cls = new AndroidJavaClass(className))
             {
                 cls.CallStatic(method, args);
             }
@@ -21,7 +21,7 @@ namespace EasyMobile.Internal
         /// </summary>
         internal static T CallJavaStaticMethod<T>(string className, string method, params object[] args)
         {
-            using (var cls = new AndroidJavaObject(className))
+            using (var cls = new AndroidJavaClass(className))
             {
                 return cls.CallStatic<T>(method, args);
             }
