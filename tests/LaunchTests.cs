@@ -2,7 +2,7 @@ using Xunit;
 
 public class LaunchTests
 {
-    // Job 1: Dummy moves on to Main with the banner; the saved level's stage is built and its number shown.
+    // Dummy moves on to Main with the banner; the saved level's stage is built and its number shown.
     [Fact]
     public void LaunchOpensMainOnTheSavedLevelWithTheBanner()
     {

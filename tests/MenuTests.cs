@@ -15,7 +15,7 @@ using Object = UnityEngine.Object;
 
 public class MenuTests
 {
-    // Job 9: the home button opens the menu (Return icon, music dimmed) and goes back to play; the packs show
+    // The home button opens the menu (Return icon, music dimmed) and goes back to play; the packs show
     // the free pack's level, an unbought pack's size and an opened reward pack's progress.
     [Fact]
     public void HomeButtonTogglesTheMenuAndDimsTheMusic()
@@ -38,7 +38,7 @@ public class MenuTests
         Assert.Equal(1f, music.Volume);
     }
 
-    // Rule: every branch of StageListManager.Init — a cleared bought pack shows the cleared ribbon whether
+    // Every branch of StageListManager.Init — a cleared bought pack shows the cleared ribbon whether
     // bought or not, a bought one shows its progress capped at its size, a locked reward pack its size, and a
     // pack with no node of its own takes the first node.
     [Fact]
@@ -64,7 +64,7 @@ public class MenuTests
         Assert.Equal(("CLEAR 0/1", "FlameOn", "RibbonNew"), Pack("NULL"));
     }
 
-    // Rule: from stage selection the home button goes back to the menu at once, drops the list and leaves the
+    // From stage selection the home button goes back to the menu at once, drops the list and leaves the
     // music as it is; the pack buttons only take taps while the menu shows.
     [Fact]
     public void HomeButtonFromStageSelectionReturnsToTheMenu()
@@ -84,7 +84,7 @@ public class MenuTests
         Assert.Equal(0.8f, AudioManager.Instance.backgroundMusic.Volume);
     }
 
-    // Job 10: a pack's list has its title; a node plays its stage, a locked one does nothing.
+    // A pack's list has its title; a node plays its stage, a locked one does nothing.
     [Fact]
     public void StageNodePlaysItsStage()
     {
@@ -100,7 +100,7 @@ public class MenuTests
         Assert.Equal("2", TestHost.Find<TextMeshProUGUI>("LevelText").text);
     }
 
-    // Rule: nodes before Progress are played, the one at Progress is current, later ones are locked; with
+    // Nodes before Progress are played, the one at Progress is current, later ones are locked; with
     // Progress at the end all are played; opening another list replaces the nodes.
     [Fact]
     public void StageNodesShowPlayedCurrentAndLocked()
@@ -120,7 +120,7 @@ public class MenuTests
         Assert.All(nodes, n => Assert.True(n.GetComponent<Button>().enabled));
     }
 
-    // Job 11: after the clear the finished model answers touch: a held drag turns it, a flick spins it on and
+    // After the clear the finished model answers touch: a held drag turns it, a flick spins it on and
     // slows down, a touch stops it, a twist turns it about the view axis.
     [Fact]
     public void FinishedModelSpinsUnderTouch()
@@ -153,7 +153,7 @@ public class MenuTests
         Assert.Equal(0f, Quaternion.Angle(Quaternion.AngleAxis(45f, Camera.main.transform.forward) * still, low.rotation), 1);
     }
 
-    // Job 12: the auto-join turns and joins every piece of a two-piece stage without a swipe.
+    // The auto-join turns and joins every piece of a two-piece stage without a swipe.
     [Fact]
     public void AutoJoinClearsATwoPieceStage()
     {
@@ -167,7 +167,7 @@ public class MenuTests
         Assert.Equal("3", File.ReadAllLines(t.PrefsFile).Single(l => l.StartsWith("MaxClearStageID=")).Substring("MaxClearStageID=i:".Length));
     }
 
-    // Job 13: a rewarded video reports its result; an interstitial follows 0.8 s after it is asked for and not
+    // A rewarded video reports its result; an interstitial follows 0.8 s after it is asked for and not
     // when none is ready; a closed clock opens at the next 10 s poll once a video is ready; More Games is
     // hidden off channel 1007.
     [Fact]
@@ -196,7 +196,7 @@ public class MenuTests
         Assert.Contains("no button MoreGame", t.Run("tap MoreGame"));
     }
 
-    // Job 13: on channel 1007 More Games shows and opens the SDK's list; Escape exits only where supported.
+    // On channel 1007 More Games shows and opens the SDK's list; Escape exits only where supported.
     [Fact]
     public void AdsMoreGamesAndEscapeOnChannel1007()
     {
@@ -213,7 +213,7 @@ public class MenuTests
         Assert.Contains("[ad] Exit", t.Output);
     }
 
-    // Rule: each video event writes its own flag (None shows nothing); with no video ready the tip says so and
+    // Each video event writes its own flag (None shows nothing); with no video ready the tip says so and
     // no reward comes.
     [Fact]
     public void RewardedVideoFlagsAndNoVideoTip()
@@ -236,7 +236,7 @@ public class MenuTests
         Assert.True(TestHost.Find<Animation>("TispWin").isPlaying);
     }
 
-    // Rule: on an ad pack the clear screen offers the ad button when the stage is the newest (Progress 0 or
+    // On an ad pack the clear screen offers the ad button when the stage is the newest (Progress 0 or
     // Progress == index) and the plain one on a replay; with the clock closed Next shows the tip for 2 s and
     // stays; with it open Next unlocks the next stage and plays it.
     [Fact]
@@ -269,7 +269,7 @@ public class MenuTests
         Assert.Equal(1, Scenes.FoodsPack.iapStageData.Progress);
     }
 
-    // Job 14: the earlier level menu makes a button per reached level (up to MaxClearStageID + 1); a button
+    // The earlier level menu makes a button per reached level (up to MaxClearStageID + 1); a button
     // starts its level's stage and the clear stops play and saves it.
     [Fact]
     public void LevelMenuStartsAndSavesALevel()
@@ -312,7 +312,7 @@ public class MenuTests
         Assert.Contains("MaxClearStageID=i:1", File.ReadAllText(t.PrefsFile));
     }
 
-    // Job 15: a skin names itself part/object ("NULL" once the object is destroyed) and describes its
+    // A skin names itself part/object ("NULL" once the object is destroyed) and describes its
     // achievement.
     [Fact]
     public void SkinNamesItselfAndDescribesItsAchievement()
@@ -333,7 +333,7 @@ public class MenuTests
         Assert.Equal("Hat/NULL", skin.FullName);
     }
 
-    // Rule: a skin without an achievement is always available and new until used; one with an achievement is
+    // A skin without an achievement is always available and new until used; one with an achievement is
     // locked (and never new) until the free pack reaches its level.
     [Fact]
     public void SkinAvailability()
@@ -353,7 +353,7 @@ public class MenuTests
         Assert.False(earned.IsNew());
     }
 
-    // Job 16: the light fades out over its life and goes, the pitch is varied within its percentage, the
+    // The light fades out over its life and goes, the pitch is varied within its percentage, the
     // rotators turn by degrees per second in their own or in world space.
     [Fact]
     public void TimedEffectsFadeVaryAndTurn()
@@ -389,7 +389,7 @@ public class MenuTests
         Assert.True(flash.GetComponent<Light>() == null);
     }
 
-    // Job 16: the block lights: the line glows from dark to shiny and back; the block surface pulses in the
+    // The block lights: the line glows from dark to shiny and back; the block surface pulses in the
     // bright colour's hue up to 0.8 brightness and fades to dark.
     [Fact]
     public void EmissionControllerLightsTheBlock()
@@ -422,7 +422,7 @@ public class MenuTests
         AssertColor(Color.black, surface.GetColor("_EmissionColor"));
     }
 
-    // Job 16: UI pieces: the no-ads image hides and comes back keeping its colour; a stage button shows its
+    // UI pieces: the no-ads image hides and comes back keeping its colour; a stage button shows its
     // number (tappable) until cleared, then its picture, and a disabled one ignores taps; the hand guide slides
     // and fades in along its arrow in a loop, lights only the arrow asked for and ends hidden at its start.
     // (TispWin is checked by RewardedVideoFlagsAndNoVideoTip.)
@@ -476,7 +476,7 @@ public class MenuTests
         Assert.Equal(0f, handImage.color.a);
     }
 
-    // Job 17: the wait goes on through other swipes and ends on a down swipe.
+    // The wait goes on through other swipes and ends on a down swipe.
     [Fact]
     public void DownSwipeEndsTheWait()
     {
@@ -496,7 +496,7 @@ public class MenuTests
         Assert.True(done);
     }
 
-    // Job 18: AndroidUtil reaches a Java class's static method (and its typed result) through AndroidJavaClass, building
+    // AndroidUtil reaches a Java class's static method (and its typed result) through AndroidJavaClass, building
     // no instance.
     [Fact]
     public void AndroidUtilCallsAJavaStaticMethod()

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 2–8 of GAPS section 6 through the example's commands, and the rules they rest on.</summary>
+/// <summary>Playing stages through the example's commands, and the rules that play rests on.</summary>
 public class PlayTests
 {
     static _StageManager Manager => UnityEngine.Object.FindObjectOfType<_StageManager>();
@@ -67,7 +67,7 @@ public class PlayTests
     static StageData Pack(string name) =>
         new[] { Scenes.FreePack, Scenes.FoodsPack, Scenes.AnimalsPack }.Single(p => p.iapStageData.stageName == name);
 
-    // Job 2: start, a left swipe turns the piece, the blocks light up, the join follows the wait, the next piece, clear.
+    // Start, a left swipe turns the piece, the blocks light up, the join follows the wait, the next piece, clear.
     [Fact]
     public void PlayingAnAStageTurnsLightsJoinsAndClears()
     {
@@ -95,7 +95,7 @@ public class PlayTests
         Assert.Contains("piece 2 of 2, cleared", t.Run("screen"));
     }
 
-    // Job 3: Animals turns the stack by the answer's axis and angle and shows the finish model; RotateWithPivot moves on too.
+    // Animals turns the stack by the answer's axis and angle and shows the finish model; RotateWithPivot moves on too.
     [Fact]
     public void AnimalsAndPivotStagesTurnTheStackAndClear()
     {
@@ -126,7 +126,7 @@ public class PlayTests
         }
     }
 
-    // Job 4: host swipes (diagonals too) give one event each despite crossing the threshold twice (the 0.18 s gate),
+    // Host swipes (diagonals too) give one event each despite crossing the threshold twice (the 0.18 s gate),
     // an arrow key turns the piece, a tap, a flick and a twist raise their events (a twist with one finger lifted
     // waits), a held swipe repeats; on a 720-pixel-wide screen a drag counts 1080 / 720 times its pixels.
     [Fact]
@@ -179,7 +179,7 @@ public class PlayTests
         Assert.Equal(new[] { "left" }, seen);
     }
 
-    // Job 5: the tutorial stage turns only by the taught step (LEFT, then UP), never diagonally; its canvas shows after
+    // The tutorial stage turns only by the taught step (LEFT, then UP), never diagonally; its canvas shows after
     // StartButton with the step's arrow and fades when the last piece joins.
     [Fact]
     public void TutorialStageTurnsOnlyByTheTaughtSteps()
@@ -205,7 +205,7 @@ public class PlayTests
         Assert.True(Manager.cleared);
     }
 
-    // Job 6: a colour set of the Game's colour data on the blocks, the dark light on "line", a background from
+    // A colour set of the Game's colour data on the blocks, the dark light on "line", a background from
     // Resources Bg/1..5 (the scene's own sprite is taken away first), and StartButton starts the gameplay ripple.
     [Fact]
     public void StageLookComesFromTheColourSetBackgroundsAndRipple()
@@ -232,7 +232,7 @@ public class PlayTests
         Assert.InRange(ripple.GetFloat("Vector1_5F0F5F19"), -0.2f, early - 0.1f);
     }
 
-    // Job 7: a clear plays its particle, shows the interstitial, saves the random draw and the level, shows the clear canvas (big native on
+    // A clear plays its particle, shows the interstitial, saves the random draw and the level, shows the clear canvas (big native on
     // channel 1005) and Next goes on; the FOODS ad stage shows the ad sprite; level 80 shows the special canvas.
     [Fact]
     public void ClearSavesProgressShowsAdsAndTheClearCanvas()
@@ -278,7 +278,7 @@ public class PlayTests
         }
     }
 
-    // Job 8: the free level survives a restart on the same prefs file; a pack plays the tapped node's index and Next
+    // The free level survives a restart on the same prefs file; a pack plays the tapped node's index and Next
     // plays the next index; DeleteStageDataAll resets the packs' progress.
     [Fact]
     public void ProgressSurvivesARestartAndPacksFollowTheirIndex()
@@ -311,7 +311,7 @@ public class PlayTests
         Assert.Contains("MaxClearStageID=i:3", File.ReadAllText(t.PrefsFile));
     }
 
-    // Rule: JudgeSwipe2's bands. Up-right and down-left split at 45°; up-left and down-right have a diagonal band
+    // JudgeSwipe2's bands. Up-right and down-left split at 45°; up-left and down-right have a diagonal band
     // above 22° and up to 75°.
     [Theory]
     [InlineData(100, 95, "right")]
@@ -334,7 +334,7 @@ public class PlayTests
         Assert.Equal(new[] { direction }, seen);
     }
 
-    // Rule: a swipe less than 0.18 s after the last accepted one is dropped.
+    // A swipe less than 0.18 s after the last accepted one is dropped.
     [Theory]
     [InlineData(0.15f, new[] { "up" })]
     [InlineData(0.22f, new[] { "up", "left" })]
@@ -348,7 +348,7 @@ public class PlayTests
         Assert.Equal(expected, seen);
     }
 
-    // Rule: the piece is ready within 40° of the answer angle (Stage_A's first answer is (0, 90, 0)), about any axis.
+    // The piece is ready within 40° of the answer angle (Stage_A's first answer is (0, 90, 0)), about any axis.
     [Theory]
     [InlineData(0f, 39f, true)]
     [InlineData(39f, 0f, true)]
@@ -367,7 +367,7 @@ public class PlayTests
         Assert.Equal(new[] { ready }, events);
     }
 
-    // Rule: the free pack's level picks the stage: the random list (levels 1–2, in order), the stage list (3–5), specials
+    // The free pack's level picks the stage: the random list (levels 1–2, in order), the stage list (3–5), specials
     // at 80 and every 50 after (alternating), never at 30; past the list a random one of the list.
     [Theory]
     [InlineData(1, "Stage_Tutorial")]
@@ -390,7 +390,7 @@ public class PlayTests
         Assert.Equal(stages.StartsWith("Stage_Special"), UnityEngine.Object.FindObjectOfType<Game>().isSPStage);
     }
 
-    // Rule: past the list, the stage draw avoids the number saved at the last clear ("lastRandomNum").
+    // Past the list, the stage draw avoids the number saved at the last clear ("lastRandomNum").
     [Fact]
     public void RandomStageDrawAvoidsTheLastSavedNumber()
     {
@@ -402,7 +402,7 @@ public class PlayTests
         Assert.Equal(new[] { 1, 2 }, draws.Distinct().OrderBy(n => n));
     }
 
-    // Rule: bought and reward packs play the stage at their index, wrapping around the stage list.
+    // Bought and reward packs play the stage at their index, wrapping around the stage list.
     [Theory]
     [InlineData("FOODS", 0, "Stage_A")]
     [InlineData("FOODS", 4, "Stage_Animals")]
@@ -417,7 +417,7 @@ public class PlayTests
         Assert.Equal(stage + "(Clone)", Stage(screen));
     }
 
-    // Rule: UnClockNext opens the next stage only when the newest unlocked one (index >= Progress) was played, and only
+    // UnClockNext opens the next stage only when the newest unlocked one (index >= Progress) was played, and only
     // in bought and reward packs.
     [Theory]
     [InlineData("FOODS_FOODS", 0, 0, 1)]
