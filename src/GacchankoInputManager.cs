@@ -368,11 +368,11 @@ public class GacchankoInputManager : SingletonMonobehaviour<GacchankoInputManage
             {
                 // The field initializer makes onMigiShitaSwipe non-null, so this branch runs
                 // unless the field is set to null.
-                JudgeSwipe2(swipeVector);
+                JudgeSwipeWithDiagonals(swipeVector);
             }
             else
             {
-                JudgeSwipe1(swipeVector);
+                JudgeFourWaySwipe(swipeVector);
             }
         }
 
@@ -391,7 +391,7 @@ public class GacchankoInputManager : SingletonMonobehaviour<GacchankoInputManage
         gachankoMove.InvokeIt();
     }
 
-    void JudgeSwipe1(Vector2 swipeVector)
+    void JudgeFourWaySwipe(Vector2 swipeVector)
     {
         if (IsHorizontalSwipe(swipeVector) && swipeVector.x >= 0)
         {
@@ -462,7 +462,7 @@ public class GacchankoInputManager : SingletonMonobehaviour<GacchankoInputManage
     /// Up-right and down-left split at 45 degrees into two directions; up-left and down-right also
     /// have a diagonal band from 22 to 75 degrees.
     /// </summary>
-    void JudgeSwipe2(Vector2 vec)
+    void JudgeSwipeWithDiagonals(Vector2 vec)
     {
         if (vec.x > 0 && vec.y > 0)
         {

@@ -56,7 +56,7 @@ public class GameTransitionManager : SingletonMonobehaviour<GameTransitionManage
 
     protected override void Start()
     {
-        SetHomeButtonSprite2();
+        SetHomeButtonSprite();
         // The tagged objects are looked up again after each scene load, so the references point
         // into the scene just loaded.
         SceneManager.sceneLoaded += SetHomeButtonSprite;
@@ -126,7 +126,7 @@ public class GameTransitionManager : SingletonMonobehaviour<GameTransitionManage
         Init();
     }
 
-    private void SetHomeButtonSprite2()
+    private void SetHomeButtonSprite()
     {
         Init();
     }

@@ -629,11 +629,11 @@ public class _StageManager : MonoBehaviour
         // Uses the target from the most recent CheckGacchankoReady call.
         MoveObject.transform.DORotate(this.TargetQuaternion.eulerAngles, 0.6f);
         yield return new WaitForSeconds(0.6f);
-        var beforeScale3 = CurrentUpObject.transform.localScale;
-        var beforeScale2 = LowObjectParent.transform.localScale;
+        var upScale = CurrentUpObject.transform.localScale;
+        var lowScale = LowObjectParent.transform.localScale;
         // Reassigns the scales read just above, so the values do not change.
-        CurrentUpObject.transform.localScale = beforeScale3;
-        lowObjectParent.transform.localScale = beforeScale2;
+        CurrentUpObject.transform.localScale = upScale;
+        lowObjectParent.transform.localScale = lowScale;
         var beforeRot = CurrentUpObject.transform.rotation;
         var upperRot = LowObjectParent.transform.rotation;
         throwBool = false;

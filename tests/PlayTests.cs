@@ -311,7 +311,7 @@ public class PlayTests
         Assert.Contains("MaxClearStageID=i:3", File.ReadAllText(t.PrefsFile));
     }
 
-    // JudgeSwipe2's bands. Up-right and down-left split at 45°; up-left and down-right have a diagonal band
+    // The bands of JudgeSwipeWithDiagonals. Up-right and down-left split at 45°; up-left and down-right have a diagonal band
     // above 22° and up to 75°.
     [Theory]
     [InlineData(100, 95, "right")]
