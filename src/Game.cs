@@ -324,8 +324,8 @@ public class Game : MonoBehaviour
                 else
                 {
                     // Child 0 of the clear button is the tip shown when succeedClock is false.
-                    GameObject obj = clearCanvas.transform.GetComponentInChildren<Button>().transform.GetChild(0).gameObject;
-                    StartCoroutine(NoAdTip(obj));
+                    GameObject tip = clearCanvas.transform.GetComponentInChildren<Button>().transform.GetChild(0).gameObject;
+                    StartCoroutine(NoAdTip(tip));
                 }
                 Debug.Log("CurrentIndex" + SingletonMonobehaviour<StageObjectFactory>.Instance.CurrentIndex + " 看了广告---------------------------------------------------------------------");
 
@@ -346,12 +346,12 @@ public class Game : MonoBehaviour
     /// <summary>
     /// WaitForSeconds uses scaled time. With Time.timeScale at 0 the tip would stay visible.
     /// </summary>
-    IEnumerator NoAdTip(GameObject obj)
+    IEnumerator NoAdTip(GameObject tip)
     {
         
-        obj.SetActive(true);
+        tip.SetActive(true);
         yield return new WaitForSeconds(2f);
-        obj.SetActive(false);
+        tip.SetActive(false);
     }
     /// <summary>
     /// Polls the static AdManagerASC flags once per frame. It exits on SucceedAddCountCall, on

@@ -17,22 +17,22 @@ public class RandomFactory : HyperCasual.SingletonMonoBehaviour<RandomFactory>
     public int GetRandomNumberForStage(int count)
     {
         int saved = PlayerPrefs.GetInt(LAST_RANDOM_NUM_KEY, -1);
-        int num;
+        int stageNum;
         if (count > 1 && saved >= 0 && saved < count)
         {
             // Draws from the others and skips over the saved number.
-            num = Random.Range(0, count - 1);
-            if (num >= saved)
+            stageNum = Random.Range(0, count - 1);
+            if (stageNum >= saved)
             {
-                num++;
+                stageNum++;
             }
         }
         else
         {
-            num = Random.Range(0, count);
+            stageNum = Random.Range(0, count);
         }
-        lastStageNum = num;
-        return num;
+        lastStageNum = stageNum;
+        return stageNum;
     }
 
     public void SaveRandomNum()

@@ -132,14 +132,14 @@ public  abstract class StageAnimation : MonoBehaviour
 
             // This builds the same 0 to 90 tween as the other handlers, but wraps it in a
             // Sequence. The completion callback sits on the Sequence, not on the tween.
-            Tween m = DOTween.To(() => firstY, (float val) => {
+            Tween rotateTween = DOTween.To(() => firstY, (float val) => {
                 _stageManager.RotationParentTransform.rotation = Quaternion.Euler(firstRotEuler.x, val, firstRotEuler.z);
             },90,0.18f).SetEase(GacchankoInputManager.Instance.rotateCurve);
 
-            Sequence s = DOTween.Sequence().Append(
-            m ).OnComplete(() => {RotateCallBack();});
+            Sequence rotateSequence = DOTween.Sequence().Append(
+            rotateTween ).OnComplete(() => {RotateCallBack();});
             StartCoroutine(Vib());
-            s.Play();
+            rotateSequence.Play();
 
         }
     }

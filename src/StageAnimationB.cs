@@ -116,11 +116,11 @@ public class StageAnimationB : StageAnimation
     /// </summary>
     private float Get90RoundAngle(float val)
     {
-        float after = val / 90f;
-        float sign = Mathf.Sign(after);
-        int floor=Mathf.FloorToInt(Mathf.Abs(after));
-        float fafter = Mathf.Abs(after) - floor;
-        if (fafter < 0.5f)
+        float quarters = val / 90f;
+        float sign = Mathf.Sign(quarters);
+        int floor=Mathf.FloorToInt(Mathf.Abs(quarters));
+        float remainder = Mathf.Abs(quarters) - floor;
+        if (remainder < 0.5f)
         {
             Debug.Log(val.ToString() + "," + ((floor) * sign * 90f).ToString());
             return (floor) * sign * 90f;

@@ -77,8 +77,8 @@ public class StageAnimationForAnimals : StageAnimation
             // so the spin starts from a fixed pose.
             if (_stageManager.isFinishRotWillFixed)
             {
-                var tra = _stageManager.GetAngleForAnsRot();
-                _stageManager.LowObjectParent.transform.DORotate(tra, moveSec);
+                var ansRot = _stageManager.GetAngleForAnsRot();
+                _stageManager.LowObjectParent.transform.DORotate(ansRot, moveSec);
                 yield return new WaitForSeconds(moveSec);
 
             }
@@ -541,10 +541,10 @@ public class StageAnimationForAnimals : StageAnimation
     private void Appropreate()
     {
         var currentRot = _stageManager.MoveObject.transform.eulerAngles;
-        var nrX = Get90RoundAngle(currentRot.x);
-        var nrY = Get90RoundAngle(currentRot.y);
-        var nrZ = Get90RoundAngle(currentRot.z);
-        var convertedRot = Quaternion.Euler(nrX, nrY, nrZ);
+        var roundedX = Get90RoundAngle(currentRot.x);
+        var roundedY = Get90RoundAngle(currentRot.y);
+        var roundedZ = Get90RoundAngle(currentRot.z);
+        var convertedRot = Quaternion.Euler(roundedX, roundedY, roundedZ);
     }
 
     /// <summary>
@@ -553,10 +553,10 @@ public class StageAnimationForAnimals : StageAnimation
     /// </summary>
     private float Get90RoundAngle(float val)
     {
-        var b = val / 90f;
-        var sign = Mathf.Sign(b);
-        int floor = Mathf.Abs(Mathf.FloorToInt(b));
-        var remainder = Mathf.Abs(b) - floor;
+        var quarters = val / 90f;
+        var sign = Mathf.Sign(quarters);
+        int floor = Mathf.Abs(Mathf.FloorToInt(quarters));
+        var remainder = Mathf.Abs(quarters) - floor;
         if (remainder < 0.5f)
         {
             UnityEngine.Debug.Log(val.ToString() + "," + (floor * sign * 90).ToString());

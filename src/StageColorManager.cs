@@ -18,7 +18,7 @@ public class StageColorManager : MonoBehaviour {
 	StageColor scData;
 	int index;
 
-	static readonly string BG__COLOR = "Color_CE667CE3";
+	static readonly string BG_COLOR = "Color_CE667CE3";
 	static readonly string BG_COLOR_OPTION = "Color_26381D11";
 
 	//プロパティ
@@ -61,12 +61,12 @@ public class StageColorManager : MonoBehaviour {
 	//ブロックの上の面と切断面のマテリアルを返すだけ。
 	void SetBlockMatAndCSMat (Material[] materials) {
 		// If several materials match, the last one wins; if none match, the earlier target stays.
-		foreach (Material heiMat in materials) {
-			if (heiMat.name.Contains (BLOCK)) {
-				targetMaterial = heiMat;
+		foreach (Material mat in materials) {
+			if (mat.name.Contains (BLOCK)) {
+				targetMaterial = mat;
 			}
-			if (heiMat.name.Contains (WHITE)) {
-				cuttingSurfaceMaterial = heiMat;
+			if (mat.name.Contains (WHITE)) {
+				cuttingSurfaceMaterial = mat;
 			}
 		}
 	}

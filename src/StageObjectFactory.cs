@@ -39,14 +39,14 @@ public class StageObjectFactory : SingletonMonobehaviour<StageObjectFactory> {
 
     public int BestIndex { get { return bestIndex; } set { bestIndex = value; } }
 
-    private List<GameObject> FreeStagePrebafList {
+    private List<GameObject> FreeStagePrefabList {
         get {
 			// Loads only once, and sorts by name so stage order does not depend on load order.
 			if (freeStagePrefabList.Count == 0) {
-				var obj = Resources.LoadAll<GameObject> ("Prefabs/STAGES");
+				var stagePrefabs = Resources.LoadAll<GameObject> ("Prefabs/STAGES");
 
-				var orderedObj = obj.OrderBy (val => val.name);
-				foreach (GameObject prefab in orderedObj) {
+				var orderedPrefabs = stagePrefabs.OrderBy (val => val.name);
+				foreach (GameObject prefab in orderedPrefabs) {
 					freeStagePrefabList.Add (prefab);
 				}
 			}

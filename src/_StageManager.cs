@@ -186,13 +186,13 @@ public class _StageManager : MonoBehaviour
             moveObject = lowObjectParent;
         }
 
-        var ti = gameObject.GetComponent<TutorialManager>();
-        if (ti != null)
+        var tutorial = gameObject.GetComponent<TutorialManager>();
+        if (tutorial != null)
         {
             // Having a TutorialManager on this object turns the tutorial on whatever the inspector
             // flag says.
             DisplayGacchankoTutorial = true;
-            tutorialManager = ti;
+            tutorialManager = tutorial;
         }
 
 
@@ -201,9 +201,9 @@ public class _StageManager : MonoBehaviour
         objectRotateWithRigidbody.LowObject = lowObjectParent;
 
         // Up block order follows child order; upObjects[0] is the first block played.
-        var upobjectsS = transform.parent.Find("Up").transform.childCount;
-        upObjects = new GameObject[upobjectsS];
-        for (int i = 0; i < upobjectsS; i++)
+        var upObjectCount = transform.parent.Find("Up").transform.childCount;
+        upObjects = new GameObject[upObjectCount];
+        for (int i = 0; i < upObjectCount; i++)
         {
             upObjects[i] = transform.parent.Find("Up").transform.GetChild(i).gameObject;
         }
@@ -402,7 +402,7 @@ public class _StageManager : MonoBehaviour
         this.moveObject.transform.parent = this.stageTransform;
     }
 
-    private Vector3 Get360Randon()
+    private Vector3 Get360Random()
     {
         // X is in 0..359 and Z in 360..719; Random.Range with ints excludes the upper bound.
         return new Vector3(UnityEngine.Random.Range(0, TWOPI), 0f, UnityEngine.Random.Range(TWOPI, TWOPI * 2));
@@ -555,17 +555,17 @@ public class _StageManager : MonoBehaviour
     /// </summary>
     private float Get90RoundAngle(float val)
     {
-        float num = val / 90;
-        float sign = Mathf.Sign(num);
-        int intNum = Mathf.FloorToInt(Mathf.Abs(num));
-        float a = Mathf.Abs(num) - intNum;
-        if (a < 0.5f)
+        float quarters = val / 90;
+        float sign = Mathf.Sign(quarters);
+        int floor = Mathf.FloorToInt(Mathf.Abs(quarters));
+        float remainder = Mathf.Abs(quarters) - floor;
+        if (remainder < 0.5f)
         {
-            return intNum * sign * 90;
+            return floor * sign * 90;
         }
         else
         {
-            return (intNum + 1) * sign * 90;
+            return (floor + 1) * sign * 90;
         }
     }
 
@@ -619,7 +619,7 @@ public class _StageManager : MonoBehaviour
     /// Turns the moving object to the target over 0.6 s, then shakes both blocks in a loop until a
     /// swipe or tap sets throwBool.
     /// </summary>
-    private IEnumerator Wai()
+    private IEnumerator WaitForThrow()
     {
         this.Rotating = true;
         var movePos = this.MoveObject.transform.position;
