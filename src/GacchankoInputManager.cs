@@ -49,7 +49,7 @@ public class GacchankoInputManager : SingletonMonobehaviour<GacchankoInputManage
     private Vector2 lastFrameTouchPos;
     //現在のステージマネージャ
     private _StageManager currentStageManager;
-    private Game gameManager;
+    private Game game;
     //タップを取得できるようにする用
     public MyUnityEvent<Vector2> onTap = new MyUnityEvent<Vector2>();
     //スワイプを取得できるようにする用
@@ -85,7 +85,7 @@ public class GacchankoInputManager : SingletonMonobehaviour<GacchankoInputManage
     protected override void Start()
     {
         base.Start();
-        gameManager = FindObjectOfType<Game>();
+        game = FindObjectOfType<Game>();
         // Initialize runs again on every scene load to pick up that scene's TouchPanel and stage
         // manager.
         SceneManager.sceneLoaded += OnSceneLoaded;
@@ -195,9 +195,9 @@ public class GacchankoInputManager : SingletonMonobehaviour<GacchankoInputManage
             float dx = pos2.x - pos1.x;
             float dy = pos2.y - pos1.y;
 
-            float rate = Mathf.Atan2(dy, dx);
+            float radians = Mathf.Atan2(dy, dx);
             // Baseline for OnTouching, which reports only the change in angle from here.
-            prevPinchAngle = rate * Mathf.Rad2Deg;
+            prevPinchAngle = radians * Mathf.Rad2Deg;
         }
         else
         {
@@ -247,8 +247,8 @@ public class GacchankoInputManager : SingletonMonobehaviour<GacchankoInputManage
             float dx = pos2.x - pos1.x;
             float dy = pos2.y - pos1.y;
 
-            float rate = Mathf.Atan2(dy, dx);
-            float angle = rate * Mathf.Rad2Deg;
+            float radians = Mathf.Atan2(dy, dx);
+            float angle = radians * Mathf.Rad2Deg;
 
             // Passes the change since the last frame in degrees; e.g. 10 then 25 passes 15.
             onPinchRotate.Invoke(angle - prevPinchAngle);
@@ -486,16 +486,16 @@ public class GacchankoInputManager : SingletonMonobehaviour<GacchankoInputManage
                 onUpSwipe.Invoke();
                 return;
             }
-            float rate = (Mathf.Rad2Deg * Mathf.Atan(vec.y / vec.x)) % 90;
+            float degrees = (Mathf.Rad2Deg * Mathf.Atan(vec.y / vec.x)) % 90;
             // Here y/x is zero or negative, so negating gives the angle above the left axis, 0 to
             // 90; e.g. (-100, 50) gives 26.6, a diagonal.
-            rate *= (-1.0f);
+            degrees *= (-1.0f);
             //22.5 + 22.5 + 30 = 75
-            if (rate <= 22)
+            if (degrees <= 22)
             {
                 onLeftSwipe.Invoke();
             }
-            else if (rate <= 75)
+            else if (degrees <= 75)
             {
                 onHidariUeSwipe.Invoke();
             }
@@ -530,13 +530,13 @@ public class GacchankoInputManager : SingletonMonobehaviour<GacchankoInputManage
             {
                 // Negating y gives the angle below the right axis; e.g. (100, -300) gives 71.6, a
                 // diagonal.
-                float rate = (Mathf.Rad2Deg * Mathf.Atan((-vec.y) / vec.x)) % 90;
+                float degrees = (Mathf.Rad2Deg * Mathf.Atan((-vec.y) / vec.x)) % 90;
                 //22.5 + 22.5 + 30 = 75
-                if (rate <= 22)
+                if (degrees <= 22)
                 {
                     onRightSwipe.Invoke();
                 }
-                else if (rate <= 75)
+                else if (degrees <= 75)
                 {
                     onMigiShitaSwipe.Invoke();
                 }

@@ -5,7 +5,7 @@ using UnityEngine;
 public class StageColorManager : MonoBehaviour {
 	StageColorData stageColorData;
 	const string BLOCK = "out_color";
-	const string WHITE = "in_color";
+	const string CUTTING_SURFACE = "in_color";
 	const string BLIGHT = "line_color";
 	const string EMISSION_COLOR = "_EmissionColor";
 	const string BACKGROUND = "BackGround";
@@ -65,7 +65,7 @@ public class StageColorManager : MonoBehaviour {
 			if (mat.name.Contains (BLOCK)) {
 				targetMaterial = mat;
 			}
-			if (mat.name.Contains (WHITE)) {
+			if (mat.name.Contains (CUTTING_SURFACE)) {
 				cuttingSurfaceMaterial = mat;
 			}
 		}

@@ -91,7 +91,7 @@ public class _StageManager : MonoBehaviour
     private float angle = 40f;
     public bool playing = true;
     public ParticleSystem particleSystem;
-    private Game gameManager;
+    private Game game;
 
     int currentNum;
     public int CurrentNum
@@ -161,9 +161,9 @@ public class _StageManager : MonoBehaviour
     {
         // Needs a Game in the scene before this Awake; autoGacchanko is read from it straight
         // away.
-        gameManager = FindObjectOfType<Game>();
+        game = FindObjectOfType<Game>();
 
-        autoGacchanko = gameManager.autoGacchanko;
+        autoGacchanko = game.autoGacchanko;
 
         stageColorManager = gameObject.GetComponent<StageColorManager>();
 
@@ -210,7 +210,7 @@ public class _StageManager : MonoBehaviour
 
         SetStageAnim();
 
-        gameManager.StageManager = this;
+        game.StageManager = this;
         for (int i = 0; i < upObjects.Length; i++)
         {
             upObjects[i].SetActive(true);
@@ -242,7 +242,7 @@ public class _StageManager : MonoBehaviour
     // がっちゃんこされた時に
     public void PlayFusionParticle()
     {
-        gameManager.PlayFusionParticle();
+        game.PlayFusionParticle();
     }
 
     protected virtual void SetStageAnim()
@@ -336,11 +336,11 @@ public class _StageManager : MonoBehaviour
         // Listeners are added in Start, so these events fire nothing before the first frame.
         onGacchankoCoroutineStart.AddListener(autoGacchanko.EndAutoSwipe);
         if(answerImageDisplay != null) onGacchankoCoroutineStart.AddListener(answerImageDisplay.KillFlicking);
-        onGameClear.AddListener(gameManager.GameClear);
+        onGameClear.AddListener(game.GameClear);
         onGameClear.AddListener(GacchankoInputManager.Instance.OnClearCallback);
-        onRewardSuggestTimePassed.AddListener(gameManager.SuggestReward);
+        onRewardSuggestTimePassed.AddListener(game.SuggestReward);
         onRotFinish.AddListener(OnRotatingFinish);
-        onTutorialEnd.AddListener(gameManager.HideTutorialCanvas);
+        onTutorialEnd.AddListener(game.HideTutorialCanvas);
         onRotFinish.AddListener(autoGacchanko.CountTimes);
         onGacchankoCoroutineEnd.AddListener(CheckAutoGacchankoOrNot);
 
@@ -709,9 +709,9 @@ public class _StageManager : MonoBehaviour
 
     void CheckAutoGacchankoOrNot()
     {
-        if (gameManager.AutoGacchankoMode)
+        if (game.AutoGacchankoMode)
         {
-            gameManager.StartAutoGacchanko();
+            game.StartAutoGacchanko();
         }
     }
 
