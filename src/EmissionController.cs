@@ -81,9 +81,8 @@ public class EmissionController : MonoBehaviour
     public void TurnOnTheLight()
     {
         if (material == null) return;
-        var time = 0.0f;
         // The getter only supplies the start value 0; t then runs to 1 over turnOnSpeed seconds.
-        DOTween.To(() => time, t =>
+        DOTween.To(() => 0f, t =>
         {
             material.SetColor(EMISSION_COLOR, Color.Lerp(darkColor, shinyColor, t));
         }, 1.0f, turnOnSpeed);
@@ -92,9 +91,8 @@ public class EmissionController : MonoBehaviour
     public void TurnOffTheLight()
     {
         if (material == null) return;
-        var time = 0.0f;
         // Always fades from shinyColor, not from the current colour, over 1.7 seconds.
-        DOTween.To(() => time, t =>
+        DOTween.To(() => 0f, t =>
         {
             material.SetColor(EMISSION_COLOR, Color.Lerp(shinyColor, darkColor, t));
         }, 1.0f, turnOffSpeed);

@@ -150,8 +150,6 @@ public class GacchankoInputManager : SingletonMonobehaviour<GacchankoInputManage
         //現在のステージマネージャもプレハブであるがため、こちらのスクリプトから介入して使えるように
         currentStageManager = FindObjectOfType<_StageManager>();
 
-        Game stageManager = FindObjectOfType<Game>();
-
         //TouchPanelスクリプトで発火させたイベントの使用
         touchPanel.OnTouchStart.AddListener(OnTouchStart);
         //TouchPanelスクリプトで発火させたイベントの使用

@@ -153,7 +153,6 @@ public  abstract class StageAnimation : MonoBehaviour
         _stageManager.RotationParentTransform.position = _stageManager.MoveObject.transform.position;
         _stageManager.RotationParentTransform.rotation = Quaternion.identity;
         _stageManager.MoveObject.transform.parent = _stageManager.RotationParentTransform;
-        float firstY = _stageManager.RotationParentTransform.rotation.eulerAngles.x;
         Vector3 firstRotEuler = _stageManager.RotationParentTransform.rotation.eulerAngles;
         _stageManager.RotationParentTransform.rotation = Quaternion.Euler(firstRotEuler.x,90, firstRotEuler.z);
 
@@ -168,7 +167,6 @@ public  abstract class StageAnimation : MonoBehaviour
         _stageManager.RotationParentTransform.position = _stageManager.MoveObject.transform.position;
         _stageManager.RotationParentTransform.rotation = Quaternion.identity;
         _stageManager.MoveObject.transform.parent = _stageManager.RotationParentTransform;
-        float firstY = _stageManager.RotationParentTransform.rotation.eulerAngles.x;
         Vector3 firstRotEuler = _stageManager.RotationParentTransform.rotation.eulerAngles;
         _stageManager.RotationParentTransform.rotation = Quaternion.Euler(-90,firstRotEuler.y, firstRotEuler.z);
 

@@ -222,8 +222,6 @@ public class StageAnimationForAnimals : StageAnimation
         _stageManager.RotationParentTransform.position = StageAnimation.GetCenterPosition(_stageManager.MoveObject.transform);
         _stageManager.RotationParentTransform.rotation = Quaternion.identity;
         _stageManager.MoveObject.transform.parent = _stageManager.RotationParentTransform;
-        Vector3 firstRotEuler = _stageManager.RotationParentTransform.rotation.eulerAngles;
-        float first = _stageManager.RotationParentTransform.rotation.eulerAngles.x;
         var afterEulerRot = _stageManager.RotationParentTransform.rotation.eulerAngles;
         _stageManager.RotationParentTransform.rotation = Quaternion.Euler(afterEulerRot.x, 90, afterEulerRot.z);
         _stageManager.onRotFinish.Invoke();
@@ -238,9 +236,6 @@ public class StageAnimationForAnimals : StageAnimation
         _stageManager.RotationParentTransform.position = StageAnimation.GetCenterPosition(_stageManager.MoveObject.transform);
         _stageManager.RotationParentTransform.rotation = Quaternion.identity;
         _stageManager.MoveObject.transform.parent = _stageManager.RotationParentTransform;
-        Vector3 firstRotEuler = _stageManager.RotationParentTransform.rotation.eulerAngles;
-        float first = _stageManager.RotationParentTransform.rotation.eulerAngles.x;
-        var afterEulerRot = _stageManager.RotationParentTransform.rotation.eulerAngles;
         _stageManager.RotationParentTransform.rotation = Quaternion.Euler(_stageManager.GetCurrentAnswerAngle());
         _stageManager.onRotFinish.Invoke();
     }
@@ -254,8 +249,6 @@ public class StageAnimationForAnimals : StageAnimation
         _stageManager.RotationParentTransform.position = StageAnimation.GetCenterPosition(_stageManager.MoveObject.transform);
         _stageManager.RotationParentTransform.rotation = Quaternion.identity;
         _stageManager.MoveObject.transform.parent = _stageManager.RotationParentTransform;
-        Vector3 firstRotEuler = _stageManager.RotationParentTransform.rotation.eulerAngles;
-        float first = _stageManager.RotationParentTransform.rotation.eulerAngles.x;
         var afterEulerRot = _stageManager.RotationParentTransform.rotation.eulerAngles;
         _stageManager.RotationParentTransform.rotation = Quaternion.Euler(-90, afterEulerRot.y, afterEulerRot.z);
         _stageManager.onRotFinish.Invoke();
@@ -484,7 +477,6 @@ public class StageAnimationForAnimals : StageAnimation
     /// </summary>
     IEnumerator RotateObjectYAxis(float target)
     {
-        float angleSign = Mathf.Sign(target);
         VibrationManager.Instance.Vibrate(VibrationManager.VibrationType.ImpactLight);
         _stageManager.Rotating = true;
         _stageManager.RotationParentTransform.position = StageAnimation.GetCenterPosition(_stageManager.MoveObject.transform);
@@ -516,7 +508,6 @@ public class StageAnimationForAnimals : StageAnimation
         _stageManager.RotationParentTransform.rotation = Quaternion.identity;
         _stageManager.MoveObject.transform.parent = _stageManager.RotationParentTransform;
         float before = _stageManager.RotationParentTransform.rotation.eulerAngles.y;
-        Vector3 beforeEulerRot = _stageManager.RotationParentTransform.rotation.eulerAngles;
         float anglePerOneFrame = amount / 0.18f;
         DOTween.To(() => before, (float a) => _stageManager.RotationParentTransform.transform.RotateAround(currentLowObjectCenterPosition, Vector3.up, anglePerOneFrame), 0.18f, 0.18f)
             .OnComplete(() => _stageManager.onRotFinish.Invoke());
@@ -532,7 +523,6 @@ public class StageAnimationForAnimals : StageAnimation
         _stageManager.MoveObject.transform.parent = _stageManager.RotationParentTransform;
 
         float before = _stageManager.RotationParentTransform.rotation.eulerAngles.y;
-        Vector3 beforeEulerRot = _stageManager.RotationParentTransform.rotation.eulerAngles;
         float anglePerOneFrame = amount / 0.18f;
         DOTween.To(() => before, (float a) => _stageManager.RotationParentTransform.transform.RotateAround(currentLowObjectCenterPosition, Vector3.left, anglePerOneFrame), 0.18f, 0.18f)
             .OnComplete(() => _stageManager.onRotFinish.Invoke());

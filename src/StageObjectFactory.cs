@@ -66,7 +66,6 @@ public class StageObjectFactory : SingletonMonobehaviour<StageObjectFactory> {
 
 	public void CreateStageObject () {
 		if (CurrentStageData.iapStageData.isFreeStage) {
-			var freeStageCount = CurrentStageData.stageList.Count;
 			var clearStageID = HyperCasual.StageSystem.StageScoreManager.Default.MaxClearStageID;
 			// The level numbers shown start at 1.
 			var currentStageID = clearStageID + 1;
@@ -115,8 +114,6 @@ public class StageObjectFactory : SingletonMonobehaviour<StageObjectFactory> {
 
 	//次のステージに進む時に使用するメソッド
 	public void ProgressStageNum () {
-		Game game = FindObjectOfType<Game> ();
-
 		if (CurrentStageData.iapStageData.isFreeStage) {
 			int nextStageID = HyperCasual.StageSystem.StageScoreManager.Default.MaxClearStageID + 1;
 

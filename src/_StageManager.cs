@@ -622,8 +622,6 @@ public class _StageManager : MonoBehaviour
     private IEnumerator WaitForThrow()
     {
         this.Rotating = true;
-        var movePos = this.MoveObject.transform.position;
-        var movePosY = movePos.y;
         throwBool = false;
         SettingsObject<VibrationManager>.Instance.Vibrate(VibrationManager.VibrationType.NotificationSuccess);
         // Uses the target from the most recent CheckGacchankoReady call.
@@ -635,7 +633,6 @@ public class _StageManager : MonoBehaviour
         CurrentUpObject.transform.localScale = upScale;
         lowObjectParent.transform.localScale = lowScale;
         var beforeRot = CurrentUpObject.transform.rotation;
-        var upperRot = LowObjectParent.transform.rotation;
         throwBool = false;
 
         // がっちゃんこ揺れ
